@@ -6,9 +6,7 @@ using System;
 using CyreLio.Core.Framework.Services;
 using CyreLio.Download;
 using CyreLio.Download.Exceptions;
-using CyreLio.Utilities;
 using CyreLio.Tools.Media;
-using CyreLio.UI.ViewModels;
 
 namespace CyreLio;
 

@@ -22,6 +22,8 @@ public static class ServiceCollectionExtensions
         services.AddSingleton<ITool, TrimAudioTool>();
         services.AddSingleton<ITool, ConvertAudioTool>();
         services.AddSingleton<ITool, AudioDownloadTool>();
+        services.AddSingleton<IAudioHistory, AudioHistory>();
+        services.AddSingleton<ITool, AudioPlayerTool>();
 
         return services;
     }

@@ -3,7 +3,7 @@ using System.Text.Json;
 
 namespace CyreLio.Tools.Productivity.Services;
 
-public sealed class ClipItem : CommunityToolkit.Mvvm.ComponentModel.ObservableObject
+public sealed partial class ClipItem : CommunityToolkit.Mvvm.ComponentModel.ObservableObject
 {
     public required string Text { get; init; }
     public DateTime TimestampUtc { get; init; } = DateTime.UtcNow;

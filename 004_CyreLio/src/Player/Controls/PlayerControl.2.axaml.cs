@@ -1,9 +1,8 @@
 /*
  * Builds the whole player screen in code and connects two input handlers to the view model. Styles
  * and theme brushes come first, then each section, bound by property name to the DataContext,
- * placed in a two-column grid. Enter in the search box and a double-tap on history start
- * view-model tasks through RunSafelyAsync, which awaits, times and logs them and passes failures
- * to the error reporters.
+ * placed in a two-column grid. Enter in the search box starts the view model's search through
+ * RunSafelyAsync, which awaits, times and logs it and passes failures to the error reporters.
  */
 using System;
 using System.IO;
@@ -26,27 +25,15 @@ using Avalonia.Platform;
 using Avalonia.Styling;
 using Avalonia.Threading;
 using CyreLio.Core.Framework;
-using CyreLio.Core.Framework.Concurrency;
 using CyreLio.Core.Framework.Services;
-using CyreLio.Player.ViewModels;
 using CyreLio.Tools.Media;
-using CyreLio.Tools.Media.Parsing;
 using CyreLio.Tools.Media.ViewModels;
 using Path = Avalonia.Controls.Shapes.Path;
 
 namespace CyreLio.Player.Controls;
 
-public sealed partial class PlayerControl : UserControl
+public partial class PlayerControl : UserControl
 {
-    public PlayerControl()
-    {
-        InitializeComponent();
-    }
-
-    /// <summary>
-    /// Null until DataContext holds a PlayerViewModel, so each handler checks it before use.
-    /// </summary>
-    private PlayerViewModel? ViewModel => DataContext as PlayerViewModel;
     private AppLogger? Logger => ViewModel?.Logger;
 
     /// <summary>
@@ -153,6 +140,7 @@ public sealed partial class PlayerControl : UserControl
             [!InputElement.IsEnabledProperty] = new Binding("HasMedia"),
         };
         nameScope.Register("SeekSlider", seekSlider);
+        SeekSlider = seekSlider;
 
         var volumeSlider = new Slider
         {
@@ -601,7 +589,7 @@ public sealed partial class PlayerControl : UserControl
                                     CreateInfoLabel("Source", 2),
                                     CreateInfoValue("NowPlaying.Source", 2),
                                     CreateInfoLabel("License", 3),
-                                    CreateSelectableInfoValue("NowPlaying.License", 3),
+                                    CreateSelectableInfoValue("NowPlaying.Copyright", 3),
                                 },
                             },
                         },
@@ -803,7 +791,7 @@ public sealed partial class PlayerControl : UserControl
                         BorderThickness = new Thickness(0),
                         [ScrollViewer.VerticalScrollBarVisibilityProperty] = ScrollBarVisibility.Auto,
                         [ScrollViewer.HorizontalScrollBarVisibilityProperty] = ScrollBarVisibility.Disabled,
-                        ItemTemplate = new FuncDataTemplate<QueueEntryView>((_, _) => BuildQueueItem()),
+                        ItemTemplate = new FuncDataTemplate<QueueEntryView>((_, _) => BuildQueueItemTemplate()),
                     },
                 },
             },
@@ -902,15 +890,6 @@ public sealed partial class PlayerControl : UserControl
         TextWrapping = TextWrapping.Wrap,
     };
 
-    private void OnHistoryDoubleTapped(object? sender, TappedEventArgs e)
-    {
-        var vm = ViewModel;
-        // Replays the view model's SelectedHistory entry, not necessarily the tapped row; with
-        // none set, the tap is ignored.
-        if (vm?.SelectedHistory is not { } entry) return;
-        _ = RunSafelyAsync(vm.PlayHistoryItemAsync(entry));
-    }
-
     private void OnSearchKeyDown(object? sender, KeyEventArgs e)
     {
         // Other keys stay unhandled and reach the TextBox normally.
@@ -924,7 +903,7 @@ public sealed partial class PlayerControl : UserControl
     private void Log(string message, string level = "Info")
     {
         // LogAsync is not awaited; with no logger the message is dropped.
-        Logger?.LogAsync(message, TagPrefix + "[" + level + "]");
+        Logger?.LogAsync(message, ASyncLogHelper.TagPrefix + "[" + level + "]");
     }
 
     /// <summary>Small, reusable fire-and-forget with error capture and stopwatch logging.</summary>

@@ -1,7 +1,7 @@
 /*
  * Builds the visual tree for one playback-queue row in code: a three-column grid with the queue
  * position, the trimmed title and a remove button. Its bindings resolve against the row's data
- * context, which supplies QueuePosition and Episode.Title, and the button's clicks go to
+ * context, which supplies Number and Entry.Title, and the button's clicks go to
  * OnRemoveFromQueueClick.
  */
 using Avalonia;
@@ -24,7 +24,7 @@ public partial class PlayerControl : UserControl
 			ColumnDefinitions = new ColumnDefinitions("Auto,*,Auto")
 		};
 		// The full title goes on the whole row, because the title text may be cut off.
-		grid.Bind(ToolTip.TipProperty, new Binding("Episode.Title"));
+		grid.Bind(ToolTip.TipProperty, new Binding("Entry.Title"));
 
 		var positionText = new TextBlock
 		{
@@ -33,7 +33,7 @@ public partial class PlayerControl : UserControl
 			VerticalAlignment = VerticalAlignment.Center
 		};
 		Grid.SetColumn(positionText, 0);
-		positionText.Bind(TextBlock.TextProperty, new Binding("QueuePosition"));
+		positionText.Bind(TextBlock.TextProperty, new Binding("Number"));
 		// A resource observable updates the brush whenever the TextMuted resource changes.
 		positionText.Bind(TextBlock.ForegroundProperty, positionText.GetResourceObservable("TextMuted"));
 		grid.Children.Add(positionText);
@@ -45,7 +45,7 @@ public partial class PlayerControl : UserControl
 		};
 		Grid.SetColumn(titleText, 1);
 		// The ellipsis appears only because the star column limits this block's width.
-		titleText.Bind(TextBlock.TextProperty, new Binding("Episode.Title"));
+		titleText.Bind(TextBlock.TextProperty, new Binding("Entry.Title"));
 		titleText.Bind(TextBlock.ForegroundProperty, titleText.GetResourceObservable("TextPrimary"));
 		grid.Children.Add(titleText);
 
@@ -72,6 +72,99 @@ public partial class PlayerControl : UserControl
 		removeButton.Content = removeIcon;
 		grid.Children.Add(removeButton);
 
+		return grid;
+	}
+}
+
+public partial class PlayerControl
+{
+	/// <summary>
+	/// The player's brushes for the light and dark themes; a host window that uses the same keys
+	/// merges this dictionary into its own resources.
+	/// </summary>
+	public static ResourceDictionary CreateSharedResources()
+	{
+		var light = new ResourceDictionary();
+		var dark = new ResourceDictionary();
+		void Add(string key, string lightColor, string darkColor)
+		{
+			light[key] = new SolidColorBrush(Color.Parse(lightColor));
+			dark[key] = new SolidColorBrush(Color.Parse(darkColor));
+		}
+		Add("PlayerBg", "#EEF3FB", "#0F1624");
+		Add("HeaderBg", "#1E3A8A", "#111C33");
+		Add("CardBg", "#FFFFFF", "#18233A");
+		Add("CardBorder", "#DDE3EE", "#2A3753");
+		Add("TextPrimary", "#111827", "#F3F6FC");
+		Add("TextMuted", "#6B7280", "#93A0B8");
+		Add("TextBody", "#374151", "#D3DBEA");
+		Add("Accent", "#2563EB", "#5B8DF6");
+		Add("Gold", "#F5B301", "#F5C542");
+		Add("BlueDark", "#1E3A8A", "#A9C3FF");
+		Add("SearchBg", "#F4F7FC", "#1F2B45");
+		Add("ChipBg", "#E3ECFD", "#23345A");
+		Add("ChipFg", "#1E40AF", "#BFD3FF");
+		Add("NowPlayingBg", "#DCE7FB", "#1B2947");
+		Add("MediaBtnBg", "#E3ECFD", "#23345A");
+		Add("MediaBtnFg", "#1E3A8A", "#E3ECFD");
+		Add("WarnBg", "#FFF7E6", "#3A2E12");
+		Add("WarnBorder", "#F5C77E", "#7A5A1E");
+		Add("WarnFg", "#7A4B00", "#F5D9A0");
+		foreach (var d in new[] { light, dark })
+		{
+			d["AccentGradient"] = new LinearGradientBrush
+			{
+				StartPoint = new RelativePoint(0, 0, RelativeUnit.Relative),
+				EndPoint = new RelativePoint(1, 1, RelativeUnit.Relative),
+				GradientStops = { new GradientStop(Color.Parse("#3B82F6"), 0), new GradientStop(Color.Parse("#1E3A8A"), 1) },
+			};
+		}
+		return new ResourceDictionary
+		{
+			ThemeDictionaries =
+			{
+				[Avalonia.Styling.ThemeVariant.Light] = light,
+				[Avalonia.Styling.ThemeVariant.Dark] = dark,
+			},
+		};
+	}
+
+	/// <summary>
+	/// One history row: the title, or a rename box while the entry is being edited, and buttons
+	/// to rename, queue and delete it.
+	/// </summary>
+	private Control BuildHistoryItem()
+	{
+		var grid = new Grid { ColumnDefinitions = new ColumnDefinitions("*,Auto,Auto,Auto") };
+		grid.Bind(ToolTip.TipProperty, new Binding("Title"));
+
+		var title = new TextBlock { TextTrimming = TextTrimming.CharacterEllipsis, VerticalAlignment = VerticalAlignment.Center };
+		title.Bind(TextBlock.TextProperty, new Binding("Title"));
+		title.Bind(IsVisibleProperty, new Binding("!IsEditing"));
+		title.Bind(TextBlock.ForegroundProperty, title.GetResourceObservable("TextPrimary"));
+		grid.Children.Add(title);
+
+		var rename = new TextBox();
+		rename.Bind(TextBox.TextProperty, new Binding("Title") { Mode = BindingMode.TwoWay });
+		rename.Bind(IsVisibleProperty, new Binding("IsEditing"));
+		rename.KeyDown += OnRenameKeyDown;
+		rename.LostFocus += OnRenameCommitted;
+		grid.Children.Add(rename);
+
+		void AddButton(int column, string tip, string icon, EventHandler<RoutedEventArgs> click)
+		{
+			var button = new Avalonia.Controls.Button { Background = Brushes.Transparent, BorderThickness = new Thickness(0), Padding = new Thickness(6) };
+			Grid.SetColumn(button, column);
+			ToolTip.SetTip(button, tip);
+			var path = new Avalonia.Controls.Shapes.Path { Width = 12, Height = 12, Stretch = Stretch.Uniform, StrokeThickness = 1.6, Data = Geometry.Parse(icon) };
+			path.Bind(Avalonia.Controls.Shapes.Shape.StrokeProperty, path.GetResourceObservable("TextMuted"));
+			button.Content = path;
+			button.Click += click;
+			grid.Children.Add(button);
+		}
+		AddButton(1, "Rename", "M0,12 L3,12 L12,3 L9,0 L0,9 Z", OnRenameClick);
+		AddButton(2, "Add to queue", "M6,0 V12 M0,6 H12", OnAddToQueueClick);
+		AddButton(3, "Delete", "M0,0 L12,12 M12,0 L0,12", OnDeleteClick);
 		return grid;
 	}
 }

@@ -26,17 +26,10 @@ public partial class PlayerControl : UserControl
         SeekSlider.AddHandler(PointerReleasedEvent, OnSeekReleased, Avalonia.Interactivity.RoutingStrategies.Tunnel | Avalonia.Interactivity.RoutingStrategies.Bubble, true);
     }
 
-    private AudioPlayerViewModel? ViewModel => DataContext as AudioPlayerViewModel;
+    /// <summary>Set by InitializeComponent, which builds the slider in code.</summary>
+    private Slider SeekSlider = null!;
 
-    private void OnSearchKeyDown(object? sender, KeyEventArgs e)
-    {
-        // Only Enter starts playback.
-        if (e.Key == Key.Return && ViewModel is { IsSearching: false } vm)
-        {
-            vm.PlayCommand.Execute(null);
-            e.Handled = true;
-        }
-    }
+    private AudioPlayerViewModel? ViewModel => DataContext as AudioPlayerViewModel;
 
     private void OnSeekPressed(object? sender, PointerPressedEventArgs e)
     {
