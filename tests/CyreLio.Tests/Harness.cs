@@ -11,6 +11,11 @@ namespace CyreLio.Tests;
 /// <summary>Builds the container as the tools app does and opens a tool's view model by its id.</summary>
 public static class Harness
 {
+    /// <summary>Keeps the clipboard history and player history of the tests out of the user's own folder.</summary>
+    [System.Runtime.CompilerServices.ModuleInitializer]
+    internal static void UseTempDataFolder() =>
+        Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(Path.GetTempPath(), "cyrelio-tests", "data"));
+
     public static AppBuilder BuildAvaloniaApp() =>
         AppBuilder.Configure<CyreLio.App.App>().UseHeadless(new AvaloniaHeadlessPlatformOptions());
 

@@ -89,7 +89,8 @@ public sealed partial class ClipboardManagerViewModel : ObservableObject, IToolV
             return;
         }
         // Writing the text back as plain text replaces any rich formats on the clipboard, so a
-        // later paste carries no formatting.
+        // later paste carries no formatting; the text read here enters the history.
+        _store.Add(text);
         await _clipboard.SetTextAsync(text);
         Status = "Clipboard formatting removed — press Ctrl+V to paste clean text.";
     }
