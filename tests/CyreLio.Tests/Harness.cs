@@ -11,10 +11,16 @@ namespace CyreLio.Tests;
 /// <summary>Builds the container as the tools app does and opens a tool's view model by its id.</summary>
 public static class Harness
 {
-    /// <summary>Keeps the clipboard history and player history of the tests out of the user's own folder.</summary>
+    /// <summary>
+    /// Keeps the clipboard history and player history of the tests out of the user's own folder,
+    /// and plays through VLC's dummy audio output where the machine has no sound device.
+    /// </summary>
     [System.Runtime.CompilerServices.ModuleInitializer]
-    internal static void UseTempDataFolder() =>
+    internal static void UseTempDataFolder()
+    {
         Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(Path.GetTempPath(), "cyrelio-tests", "data"));
+        Environment.SetEnvironmentVariable("CYRELIO_AUDIO_OUTPUT", Environment.GetEnvironmentVariable("CYRELIO_AUDIO_OUTPUT") ?? "adummy");
+    }
 
     public static AppBuilder BuildAvaloniaApp() =>
         AppBuilder.Configure<CyreLio.App.App>().UseHeadless(new AvaloniaHeadlessPlatformOptions());
