@@ -15,6 +15,10 @@ public class DevTests
         Assert.Equal("{\"a\":[1,{\"b\":null}]}", vm.Output);
         Assert.Equal("Minified.", vm.Status);
 
+        vm.Input = "{\"city\":\"Zürich\",\"name\":\"東京\"}";
+        vm.MinifyCommand.Execute(null);
+        Assert.Equal(vm.Input, vm.Output);
+
         vm.Input = "{ \"a\": ";
         vm.FormatCommand.Execute(null);
         Assert.StartsWith("Invalid JSON:", vm.Status);

@@ -1,5 +1,6 @@
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
+using System.Text.Encodings.Web;
 using System.Text.Json;
 
 namespace CyreLio.Tools.DevUtils.ViewModels;
@@ -23,7 +24,7 @@ public sealed partial class JsonFormatterViewModel : DevToolViewModelBase
 		try
 		{
 			using JsonDocument doc = JsonDocument.Parse(Input ?? string.Empty);
-			Output = JsonSerializer.Serialize(doc.RootElement, new JsonSerializerOptions { WriteIndented = indented });
+			Output = JsonSerializer.Serialize(doc.RootElement, new JsonSerializerOptions { WriteIndented = indented, Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping });
 			Status = indented ? "Formatted." : "Minified.";
 		}
 		catch (JsonException ex)
