@@ -1,3 +1,4 @@
+using CyreLio.Core.Services;
 using CyreLio.Tools.Media;
 using CyreLio.Tools.Media.ViewModels;
 
@@ -115,6 +116,28 @@ public class MediaTests : IClassFixture<MediaServer>
 
         await vm.GetLinkCommand.ExecuteAsync(null);
         Assert.Equal(_server.Url("song.mp3"), vm.ResolvedUrl);
+
+        // An ffmpeg found in the app's tools folder, not on PATH, is the one yt-dlp converts with.
+        var tools = Directory.CreateDirectory(Path.Combine(_dir, "tools")).FullName;
+        foreach (var name in new[] { "ffmpeg", "ffprobe" })
+        {
+            File.WriteAllText(Path.Combine(tools, name), $"#!/bin/sh\ntouch '{tools}/used'\nexec '{new ExternalToolLocator().Locate(name)}' \"$@\"\n");
+            File.SetUnixFileMode(Path.Combine(tools, name), UnixFileMode.UserRead | UnixFileMode.UserWrite | UnixFileMode.UserExecute);
+        }
+        var bundled = new AudioDownloadViewModel(new JobService(), null!, new BundledFfmpeg(tools), new ProcessRunner())
+        {
+            OutputFolder = _dir,
+            Query = _server.Url("clip.mp4"),
+        };
+        await bundled.DownloadCommand.ExecuteAsync(null);
+        Assert.Equal($"Saved MP3 to {_dir}", bundled.Status);
+        Assert.True(File.Exists(Path.Combine(tools, "used")));
+    }
+
+    private sealed class BundledFfmpeg(string tools) : IExternalToolLocator
+    {
+        public string? Locate(string toolName) =>
+            toolName == "ffmpeg" ? Path.Combine(tools, toolName) : new ExternalToolLocator().Locate(toolName);
     }
 
     private sealed class Recorder : IProgress<double>

@@ -59,9 +59,10 @@ public sealed partial class AudioDownloadViewModel : ProcessToolViewModelBase
 
         var ytdlp = EnsureTool("yt-dlp", DownloadAsync);
         if (ytdlp is null) return;
-        // ffmpeg is only checked here and not passed to yt-dlp, which needs it to convert the
-        // extracted audio to mp3.
-        if (EnsureTool("ffmpeg", DownloadAsync) is null) return;
+        // yt-dlp needs ffmpeg to convert the extracted audio to mp3; the located path is passed on,
+        // since it may lie in the app's tools folder rather than on PATH.
+        var ffmpeg = EnsureTool("ffmpeg", DownloadAsync);
+        if (ffmpeg is null) return;
 
         // --newline puts each progress update on its own line for the line callbacks, and the
         // output template names each file after the media title inside OutputFolder.
@@ -69,6 +70,7 @@ public sealed partial class AudioDownloadViewModel : ProcessToolViewModelBase
         {
             "--no-playlist", "--newline",
             "-x", "--audio-format", "mp3",
+            "--ffmpeg-location", ffmpeg,
             "-o", Path.Combine(OutputFolder, "%(title)s.%(ext)s"),
             target
         };
@@ -109,6 +111,8 @@ public sealed partial class AudioDownloadViewModel : ProcessToolViewModelBase
         // -g prints the resolved direct media URL without downloading.
         var args = new[] { "--no-playlist", "-f", "bestaudio/best", "-g", target };
 
+        // Cleared first, so a lookup that fails or is cancelled leaves no earlier link shown.
+        ResolvedUrl = null;
         try
         {
             string? url = null;
