@@ -130,5 +130,25 @@ public class ProductivityTests
             vm.StopShareCommand.Execute(null);
         }
         Assert.False(vm.IsSharing);
+
+        // A file added after the ZIP was made is not left out of the share by the old archive.
+        var picker = new Picks { Save = Path.Combine(_dir, "first.zip"), Open = [Path.Combine(a, "same.txt")] };
+        var later = new ShareViewModel(new JobService(), picker);
+        await later.AddFilesCommand.ExecuteAsync(null);
+        await later.CreateZipCommand.ExecuteAsync(null);
+        picker.Open = [Path.Combine(b, "same.txt")];
+        await later.AddFilesCommand.ExecuteAsync(null);
+        later.StartShareCommand.Execute(null);
+        Assert.Equal("Create a ZIP first, or add a single file to share.", later.Status);
+    }
+
+    private sealed class Picks : IFilePicker
+    {
+        public string[] Open { get; set; } = [];
+        public string? Save { get; init; }
+        public Task<string?> PickOpenFileAsync(string title, IReadOnlyList<FilePickerFilter>? filters = null) => Task.FromResult(Open.FirstOrDefault());
+        public Task<IReadOnlyList<string>> PickOpenFilesAsync(string title, IReadOnlyList<FilePickerFilter>? filters = null) => Task.FromResult<IReadOnlyList<string>>(Open);
+        public Task<string?> PickSaveFileAsync(string title, string? suggestedFileName = null, string? defaultExtension = null, IReadOnlyList<FilePickerFilter>? filters = null) => Task.FromResult(Save);
+        public Task<string?> PickFolderAsync(string title) => Task.FromResult<string?>(null);
     }
 }

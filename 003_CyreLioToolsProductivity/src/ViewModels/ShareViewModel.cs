@@ -24,8 +24,12 @@ public sealed partial class ShareViewModel : ToolViewModelBase, IDisposable
 
     [RelayCommand] private async Task AddFilesAsync()
     {
+        // An added file drops the ZIP path, so a later share cannot send an archive without it.
         foreach (var f in await FilePicker.PickOpenFilesAsync("Select files to bundle", null))
+        {
             Files.Add(f);
+            ZipPath = null;
+        }
     }
 
     /// <summary>
