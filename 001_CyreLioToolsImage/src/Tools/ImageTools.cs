@@ -8,7 +8,7 @@ namespace CyreLio.Tools.Image.Tools;
 /// Each image tool takes its job service and file picker once and passes them to every view model
 /// it creates, so each call to CreateViewModel yields a fresh view model on shared services.
 /// </summary>
-public sealed class ResizeImageTool : ITool
+public sealed partial class ResizeImageTool : ITool
 {
     private readonly IJobService _jobs;
     private readonly IFilePicker _filePicker;
@@ -33,7 +33,7 @@ public sealed class ResizeImageTool : ITool
     public IToolViewModel CreateViewModel() => new ResizeImageViewModel(_jobs, _filePicker);
 }
 
-public sealed class CropImageTool : ITool
+public sealed partial class CropImageTool : ITool
 {
     private readonly IJobService _jobs;
     private readonly IFilePicker _filePicker;
@@ -47,7 +47,7 @@ public sealed class CropImageTool : ITool
     public IToolViewModel CreateViewModel() => new CropImageViewModel(_jobs, _filePicker);
 }
 
-public sealed class ConvertImageTool : ITool
+public sealed partial class ConvertImageTool : ITool
 {
     private readonly IJobService _jobs;
     private readonly IFilePicker _filePicker;
@@ -61,7 +61,7 @@ public sealed class ConvertImageTool : ITool
     public IToolViewModel CreateViewModel() => new ConvertImageViewModel(_jobs, _filePicker);
 }
 
-public sealed class CompressImageTool : ITool
+public sealed partial class CompressImageTool : ITool
 {
     private readonly IJobService _jobs;
     private readonly IFilePicker _filePicker;
@@ -75,7 +75,7 @@ public sealed class CompressImageTool : ITool
     public IToolViewModel CreateViewModel() => new CompressImageViewModel(_jobs, _filePicker);
 }
 
-public sealed class RotateFlipImageTool : ITool
+public sealed partial class RotateFlipImageTool : ITool
 {
     private readonly IJobService _jobs;
     private readonly IFilePicker _filePicker;
@@ -89,7 +89,7 @@ public sealed class RotateFlipImageTool : ITool
     public IToolViewModel CreateViewModel() => new RotateFlipImageViewModel(_jobs, _filePicker);
 }
 
-public sealed class WatermarkImageTool : ITool
+public sealed partial class WatermarkImageTool : ITool
 {
     private readonly IJobService _jobs;
     private readonly IFilePicker _filePicker;
@@ -106,7 +106,7 @@ public sealed class WatermarkImageTool : ITool
 /// <summary>
 /// The class and its view model use "Scrub" while the title shown to users reads "Clean metadata".
 /// </summary>
-public sealed class ScrubMetadataImageTool : ITool
+public sealed partial class ScrubMetadataImageTool : ITool
 {
     private readonly IJobService _jobs;
     private readonly IFilePicker _filePicker;

@@ -84,25 +84,27 @@ public sealed partial class ResizeImageViewModel : ToolViewModelBase
 
         try
         {
-            // The properties are read inside the job, so edits made while it runs can change which
-            // inputs and mode are used.
+            // The checked values are taken now, so edits made while the job runs change neither
+            // the inputs and mode it uses nor the file that Status names.
+            var (input, output, percentMode, width, height, keepAspect, percent) =
+                (InputPath, OutputPath, IsPercentMode, Width, Height, MaintainAspectRatio, Percent);
             await Jobs.RunAsync("Resizing image", async (progress, ct) =>
             {
                 progress.Report(0.1);
-                if (IsPercentMode)
+                if (percentMode)
                 {
                     // Null and 90 are passed straight through to the processor; the percent path
                     // takes no width or height.
-                    await Task.Run(() => SkiaImageProcessor.ResizePercent(InputPath!, OutputPath!, Percent, null, 90), ct);
+                    await Task.Run(() => SkiaImageProcessor.ResizePercent(input, output, percent, null, 90), ct);
                 }
                 else
                 {
                     await Task.Run(() => SkiaImageProcessor.Resize(
-                        InputPath!,
-                        OutputPath!,
-                        Width,
-                        Height,
-                        MaintainAspectRatio,
+                        input,
+                        output,
+                        width,
+                        height,
+                        keepAspect,
                         null,
                         90), ct);
                 }
@@ -110,7 +112,7 @@ public sealed partial class ResizeImageViewModel : ToolViewModelBase
                 // between.
                 progress.Report(1);
             });
-            Status = $"Saved to {OutputPath}";
+            Status = $"Saved to {output}";
         }
         catch (OperationCanceledException)
         {
