@@ -36,9 +36,8 @@ public sealed partial class PlayerControl : UserControl
 
     private void OnLocationClick(object? sender, Avalonia.Interactivity.RoutedEventArgs e)
     {
-        if (ViewModel is null) return;
-        // Uses the status text when nothing is playing, so the location request still gets a path.
-        var path = ViewModel.NowPlaying?.Source ?? ViewModel.StatusText;
-        VisualCommandService.GoToStorage(path);
+        // Only a playing item has a location; with nothing playing there is nothing to open.
+        if (ViewModel?.NowPlaying is { } n)
+            VisualCommandService.GoToStorage(n.Source);
     }
 }

@@ -43,6 +43,8 @@ public partial class PlayerControl : UserControl
     private void InitializeComponent()
     {
         var nameScope = new NameScope();
+        // The bitmap decodes the icon when it is made, so the asset stream closes with this method.
+        using var icon = AssetLoader.Open(new Uri("avares://CyreLio.Player/Assets/icon.png"));
 
         Resources = new ResourceDictionary
         {
@@ -212,7 +214,7 @@ public partial class PlayerControl : UserControl
                                 BoxShadow = BoxShadows.Parse("0 10 26 0 #332E90FA"),
                                 Background = new ImageBrush
                                 {
-                                    Source = new Bitmap(AssetLoader.Open(new Uri("avares://CyreLio.Player/Assets/icon.png"))),
+                                    Source = new Bitmap(icon),
                                     Stretch = Stretch.UniformToFill,
                                 },
                             },
@@ -935,9 +937,8 @@ public partial class PlayerControl : UserControl
 
     private void OnLocationClick(object? sender, RoutedEventArgs e)
     {
-        if (ViewModel is null) return;
-        // Falls back to the status text when nothing is playing.
-        var path = ViewModel.NowPlaying?.Source ?? ViewModel.StatusText;
-        VisualCommandService.GoToStorage(path);
+        // Only a playing item has a location; with nothing playing there is nothing to open.
+        if (ViewModel?.NowPlaying is { } n)
+            VisualCommandService.GoToStorage(n.Source);
     }
 }
