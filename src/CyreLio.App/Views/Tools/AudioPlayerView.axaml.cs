@@ -50,11 +50,11 @@ public partial class AudioPlayerView : UserControl
         string sideBySide = Path.Combine(baseDir, exeName);
         if (File.Exists(sideBySide)) return sideBySide;
 
-        // Replace swaps every CyreLio.App (and the tools app's folder) in the base path for the
-        // music player's, so ...\CyreLio.App\bin\Debug\ becomes ...\CyreLio.MusicPlayer\bin\Debug\;
-        // if the name is absent, the path is unchanged and this repeats the first check.
+        // Replace swaps every CyreLio.App in the base path for CyreLio.MusicPlayer, so
+        // ...\CyreLio.App\bin\Debug\ becomes ...\CyreLio.MusicPlayer\bin\Debug\; if the name is
+        // absent, the path is unchanged and this repeats the first check.
         string debugSibling = Path.Combine(
-            baseDir.Replace("CyreLio.App", "CyreLio.MusicPlayer").Replace("009_CyreLioAppViewsTools", "006_CyreLioMusicPlayerViews"),
+            baseDir.Replace("CyreLio.App", "CyreLio.MusicPlayer"),
             exeName);
         // Null makes OnOpenPlayer return without doing anything.
         return File.Exists(debugSibling) ? debugSibling : null;
