@@ -849,6 +849,57 @@ public partial class PlayerControl : UserControl
     }
 
     /// <summary>
+    /// The player's brushes for the light and dark themes; a host window that uses the same keys
+    /// merges this dictionary into its own resources.
+    /// </summary>
+    public static ResourceDictionary CreateSharedResources()
+    {
+        var light = new ResourceDictionary();
+        var dark = new ResourceDictionary();
+        void Add(string key, string lightColor, string darkColor)
+        {
+            light[key] = new SolidColorBrush(Color.Parse(lightColor));
+            dark[key] = new SolidColorBrush(Color.Parse(darkColor));
+        }
+        Add("PlayerBg", "#EEF3FB", "#0F1624");
+        Add("HeaderBg", "#1E3A8A", "#111C33");
+        Add("CardBg", "#FFFFFF", "#18233A");
+        Add("CardBorder", "#DDE3EE", "#2A3753");
+        Add("TextPrimary", "#111827", "#F3F6FC");
+        Add("TextMuted", "#6B7280", "#93A0B8");
+        Add("TextBody", "#374151", "#D3DBEA");
+        Add("Accent", "#2563EB", "#5B8DF6");
+        Add("Gold", "#F5B301", "#F5C542");
+        Add("BlueDark", "#1E3A8A", "#A9C3FF");
+        Add("SearchBg", "#F4F7FC", "#1F2B45");
+        Add("ChipBg", "#E3ECFD", "#23345A");
+        Add("ChipFg", "#1E40AF", "#BFD3FF");
+        Add("NowPlayingBg", "#DCE7FB", "#1B2947");
+        Add("MediaBtnBg", "#E3ECFD", "#23345A");
+        Add("MediaBtnFg", "#1E3A8A", "#E3ECFD");
+        Add("WarnBg", "#FFF7E6", "#3A2E12");
+        Add("WarnBorder", "#F5C77E", "#7A5A1E");
+        Add("WarnFg", "#7A4B00", "#F5D9A0");
+        foreach (var d in new[] { light, dark })
+        {
+            d["AccentGradient"] = new LinearGradientBrush
+            {
+                StartPoint = new RelativePoint(0, 0, RelativeUnit.Relative),
+                EndPoint = new RelativePoint(1, 1, RelativeUnit.Relative),
+                GradientStops = { new GradientStop(Color.Parse("#3B82F6"), 0), new GradientStop(Color.Parse("#1E3A8A"), 1) },
+            };
+        }
+        return new ResourceDictionary
+        {
+            ThemeDictionaries =
+            {
+                [ThemeVariant.Light] = light,
+                [ThemeVariant.Dark] = dark,
+            },
+        };
+    }
+
+    /// <summary>
     /// Each of the three toggles needs its own Path, because a visual can have only one parent.
     /// </summary>
     private static Path CreateChevron() => new Path
