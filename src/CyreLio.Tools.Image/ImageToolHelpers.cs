@@ -21,10 +21,10 @@ internal static class ImageToolHelpers
             return "image-" + suffix + "." + (extension ?? "png");
         }
 
-        var stem = System.IO.Path.GetFileNameWithoutExtension(inputPath);
+        var stem = Path.GetFileNameWithoutExtension(inputPath);
         // A given extension overrides the input's; leading dots are trimmed so "png" and ".png"
         // both give ".png".
-        var ext = extension is not null ? "." + extension.TrimStart('.') : System.IO.Path.GetExtension(inputPath);
+        var ext = extension is not null ? "." + extension.TrimStart('.') : Path.GetExtension(inputPath);
         return stem + "-" + suffix + ext;
     }
 }

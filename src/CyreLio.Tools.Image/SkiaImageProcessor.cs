@@ -20,8 +20,8 @@ internal static class SkiaImageProcessor
             ? Math.Max(1, (int)Math.Round(bitmap.Height * (targetW / (double)bitmap.Width)))
             : Math.Max(1, height);
 
-        var info = new SkiaSharp.SKImageInfo(targetW, targetH);
-        using var scaled = bitmap.Resize(info, new SkiaSharp.SKSamplingOptions(SkiaSharp.SKFilterMode.Linear, SkiaSharp.SKMipmapMode.Linear))
+        var info = new SKImageInfo(targetW, targetH);
+        using var scaled = bitmap.Resize(info, new SKSamplingOptions(SKFilterMode.Linear, SKMipmapMode.Linear))
             ?? throw new InvalidOperationException("Resize operation failed.");
 
         Save(scaled, output, format, quality);
@@ -37,8 +37,8 @@ internal static class SkiaImageProcessor
             throw new InvalidOperationException($"Crop region exceeds image bounds ({bitmap.Width}x{bitmap.Height}).");
         }
 
-        using var cropped = new SkiaSharp.SKBitmap(width, height, isOpaque: false);
-        if (!bitmap.ExtractSubset(cropped, SkiaSharp.SKRectI.Create(x, y, width, height)))
+        using var cropped = new SKBitmap(width, height, isOpaque: false);
+        if (!bitmap.ExtractSubset(cropped, SKRectI.Create(x, y, width, height)))
         {
             throw new InvalidOperationException("Crop operation failed.");
         }
@@ -60,8 +60,8 @@ internal static class SkiaImageProcessor
         var targetW = Math.Max(1, (int)Math.Round(bitmap.Width * scale));
         var targetH = Math.Max(1, (int)Math.Round(bitmap.Height * scale));
 
-        var info = new SkiaSharp.SKImageInfo(targetW, targetH);
-        using var scaled = bitmap.Resize(info, new SkiaSharp.SKSamplingOptions(SkiaSharp.SKFilterMode.Linear, SkiaSharp.SKMipmapMode.Linear))
+        var info = new SKImageInfo(targetW, targetH);
+        using var scaled = bitmap.Resize(info, new SKSamplingOptions(SKFilterMode.Linear, SKMipmapMode.Linear))
             ?? throw new InvalidOperationException("Resize operation failed.");
 
         Save(scaled, output, format, quality);
@@ -91,8 +91,8 @@ internal static class SkiaImageProcessor
         int x = (bitmap.Width - width) / 2;
         int y = (bitmap.Height - height) / 2;
 
-        using var cropped = new SkiaSharp.SKBitmap(width, height, isOpaque: false);
-        if (!bitmap.ExtractSubset(cropped, SkiaSharp.SKRectI.Create(x, y, width, height)))
+        using var cropped = new SKBitmap(width, height, isOpaque: false);
+        if (!bitmap.ExtractSubset(cropped, SKRectI.Create(x, y, width, height)))
         {
             throw new InvalidOperationException("Crop operation failed.");
         }
@@ -109,17 +109,17 @@ internal static class SkiaImageProcessor
         int targetW = swap ? bitmap.Height : bitmap.Width;
         int targetH = swap ? bitmap.Width : bitmap.Height;
 
-        using var result = new SkiaSharp.SKBitmap(targetW, targetH, isOpaque: false);
-        using (var canvas = new SkiaSharp.SKCanvas(result))
+        using var result = new SKBitmap(targetW, targetH, isOpaque: false);
+        using (var canvas = new SKCanvas(result))
         {
-            canvas.Clear(SkiaSharp.SKColors.Transparent);
+            canvas.Clear(SKColors.Transparent);
             // Transforms run about the centre: move to the target centre, rotate, flip, then shift
             // the source so its centre lands there.
             canvas.Translate(targetW / 2f, targetH / 2f);
             canvas.RotateDegrees(degrees);
             canvas.Scale(flipHorizontal ? -1 : 1, flipVertical ? -1 : 1);
             canvas.Translate(-bitmap.Width / 2f, -bitmap.Height / 2f);
-            using var image = SkiaSharp.SKImage.FromBitmap(bitmap);
+            using var image = SKImage.FromBitmap(bitmap);
             canvas.DrawImage(image, 0, 0);
         }
 
@@ -131,25 +131,25 @@ internal static class SkiaImageProcessor
         using var bitmap = Decode(input);
         // A separate non-opaque bitmap so the drawn text is blended onto a copy with alpha rather
         // than into the decoded source.
-        using var canvasBitmap = new SkiaSharp.SKBitmap(bitmap.Width, bitmap.Height, isOpaque: false);
-        using (var canvas = new SkiaSharp.SKCanvas(canvasBitmap))
+        using var canvasBitmap = new SKBitmap(bitmap.Width, bitmap.Height, isOpaque: false);
+        using (var canvas = new SKCanvas(canvasBitmap))
         {
-            using (var image = SkiaSharp.SKImage.FromBitmap(bitmap))
+            using (var image = SKImage.FromBitmap(bitmap))
             {
                 canvas.DrawImage(image, 0, 0);
             }
 
             // Opacity 0.4 gives alpha 102; values outside 0..1 clamp to 0 or 255.
             var alpha = (byte)Math.Clamp(opacity * 255.0, 0, 255);
-            using var font = new SkiaSharp.SKFont(SkiaSharp.SKTypeface.Default, fontSize);
-            using var fill = new SkiaSharp.SKPaint
+            using var font = new SKFont(SKTypeface.Default, fontSize);
+            using var fill = new SKPaint
             {
-                Color = new SkiaSharp.SKColor(255, 255, 255, alpha),
+                Color = new SKColor(255, 255, 255, alpha),
                 IsAntialias = true
             };
-            using var shadow = new SkiaSharp.SKPaint
+            using var shadow = new SKPaint
             {
-                Color = new SkiaSharp.SKColor(0, 0, 0, alpha),
+                Color = new SKColor(0, 0, 0, alpha),
                 IsAntialias = true
             };
 
@@ -185,16 +185,16 @@ internal static class SkiaImageProcessor
     /// <summary>
     /// A null decode result (missing file or unknown format) becomes an exception the tools report.
     /// </summary>
-    private static SkiaSharp.SKBitmap Decode(string input)
-        => SkiaSharp.SKBitmap.Decode(input) ?? throw new InvalidOperationException("Unable to read the image file.");
+    private static SKBitmap Decode(string input)
+        => SKBitmap.Decode(input) ?? throw new InvalidOperationException("Unable to read the image file.");
 
-    private static void Save(SkiaSharp.SKBitmap bitmap, string output, string? format, int quality)
+    private static void Save(SKBitmap bitmap, string output, string? format, int quality)
     {
         // A null format falls back to the output file's extension.
         var encodedFormat = ResolveFormat(format ?? Path.GetExtension(output));
 
         // Re-encoding through SkiaSharp drops embedded EXIF/GPS/metadata entirely, which is how we scrub it.
-        using var image = SkiaSharp.SKImage.FromBitmap(bitmap);
+        using var image = SKImage.FromBitmap(bitmap);
         // Quality is clamped to 1..100 before encoding; a null result from Skia becomes an
         // exception.
         using var data = image.Encode(encodedFormat, Math.Clamp(quality, 1, 100))
@@ -206,16 +206,16 @@ internal static class SkiaImageProcessor
     }
 
     /// <summary>Maps "png"/".png", "jpg"/"jpeg", "webp" to a Skia encoded format.</summary>
-    private static SkiaSharp.SKEncodedImageFormat ResolveFormat(string formatOrExtension)
+    private static SKEncodedImageFormat ResolveFormat(string formatOrExtension)
     {
         // Matching ignores dots and case; anything unrecognised, including "bmp" or "gif", is
         // written as PNG.
         var key = formatOrExtension.Trim('.').ToLowerInvariant();
         return key switch
         {
-            "jpg" or "jpeg" => SkiaSharp.SKEncodedImageFormat.Jpeg,
-            "webp" => SkiaSharp.SKEncodedImageFormat.Webp,
-            _ => SkiaSharp.SKEncodedImageFormat.Png
+            "jpg" or "jpeg" => SKEncodedImageFormat.Jpeg,
+            "webp" => SKEncodedImageFormat.Webp,
+            _ => SKEncodedImageFormat.Png
         };
     }
 }

@@ -57,7 +57,7 @@ namespace CyreLio.Tools.Media.ViewModels
             // "mp3".
             var format = string.IsNullOrWhiteSpace(InputPath)
                 ? "mp3"
-                : System.IO.Path.GetExtension(InputPath).TrimStart('.');
+                : Path.GetExtension(InputPath).TrimStart('.');
 
             var path = await FilePicker.PickSaveFileAsync(
                 "Save trimmed audio",
@@ -76,7 +76,7 @@ namespace CyreLio.Tools.Media.ViewModels
         {
             // The checks run in order and stop at the first failure, so Status only ever shows one
             // message.
-            if (string.IsNullOrWhiteSpace(InputPath) || !System.IO.File.Exists(InputPath))
+            if (string.IsNullOrWhiteSpace(InputPath) || !File.Exists(InputPath))
             {
                 Status = "Please choose a valid input audio file.";
                 return;

@@ -960,7 +960,7 @@ public partial class PlayerControl : UserControl
     }
 
     /// <summary>Small, reusable fire-and-forget with error capture and stopwatch logging.</summary>
-    private async System.Threading.Tasks.Task RunSafelyAsync(System.Threading.Tasks.Task task)
+    private async Task RunSafelyAsync(Task task)
     {
         // This is null when there is no logger; disposal ends the timing after the task completes
         // or faults.

@@ -65,7 +65,7 @@ public partial class PlayerControl : UserControl
         vm.SeekTo(seconds);
     }
 
-    private void OnHistoryDoubleTapped(object? sender, Avalonia.Input.TappedEventArgs e)
+    private void OnHistoryDoubleTapped(object? sender, TappedEventArgs e)
     {
         if (ViewModel is not { } vm) return;
 
