@@ -1,11 +1,7 @@
 namespace CyreLio.App.Views.Tools
 {
     using Avalonia.Controls;
-    
-    
-    /// <summary>
-    /// AudioDownloadView
-    /// </summary>
+
     public partial class AudioDownloadView : UserControl
     {
         /// <summary>
@@ -14,7 +10,7 @@ namespace CyreLio.App.Views.Tools
         public AudioDownloadView()
         {
             // Must run first so the named controls from the markup exist.
-            this.InitializeComponent();
+            InitializeComponent();
         }
     }
 }

@@ -296,9 +296,7 @@ public partial class PlayerControl : UserControl
                                         Inlines = new InlineCollection
                                         {
                                             new Run { [!Run.TextProperty] = new Binding("PositionText") },
-                                            new Run(" "),
-                                            new Run(" / "),
-                                            new Run(" "),
+                                            new Run("  /  "),
                                             new Run { [!Run.TextProperty] = new Binding("DurationText") },
                                         },
                                     },
